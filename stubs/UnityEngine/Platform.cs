@@ -86,15 +86,15 @@ namespace UnityEngine
 
     public static class Application
     {
-        static string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CarGame");
+        static string dataPath = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CarGame")).FullName;
 
         public static int targetFrameRate = 60;
 
         // A folder that exists: under the user's local application data unless the host sets another.
         public static string persistentDataPath
         {
-            get => Directory.CreateDirectory(dataPath).FullName;
-            set => dataPath = value;
+            get => dataPath;
+            set => dataPath = Directory.CreateDirectory(value).FullName;
         }
 
         public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
