@@ -19,6 +19,7 @@ public class CaptureCam : MonoBehaviour
     private int captureHeight;
 
     private Texture2D pola;
+    private Sprite photo; // the last photo shown, freed when the next one replaces it
     private const float polaroidScale = 0.33f;
 
     protected static bool hasInit = false;
@@ -45,7 +46,12 @@ public class CaptureCam : MonoBehaviour
         captureHeight = Screen.height;
 
         // The size is read from the screen at capture time. The 24-bit depth buffer lets the
-        // camera render with depth testing into the texture.
+        // camera render with depth testing into the texture. The last capture's texture is freed
+        // first, so repeated captures keep one.
+        if (rt != null)
+        {
+            Destroy(rt);
+        }
         rt = new RenderTexture(captureWidth, captureHeight, 24);
         //render the results into the texture
         cameraComponent.targetTexture = rt;
@@ -81,7 +87,14 @@ public class CaptureCam : MonoBehaviour
             // EncodeToPNG reads the CPU-side pixels, so the file is correct before this. The
             // sprite needs the GPU upload.
             t.Apply();
-            polaroidRenderer.sprite = Sprite.Create(t, new Rect(0, 0, captureWidth, captureHeight), new Vector2(0.5f,0.5f));
+            // The last photo's sprite and texture are freed as this one takes their place.
+            if (photo != null)
+            {
+                Destroy(photo.texture);
+                Destroy(photo);
+            }
+            photo = Sprite.Create(t, new Rect(0, 0, captureWidth, captureHeight), new Vector2(0.5f,0.5f));
+            polaroidRenderer.sprite = photo;
         }
     }
 

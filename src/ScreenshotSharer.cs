@@ -12,9 +12,15 @@ public class ScreenshotSharer : MonoBehaviour
         Instance = this;
     }
 
+    Texture2D texture;
+
+    // One texture is filled again for each screenshot, so none is left behind.
     public Texture2D GetScreenshotTexture()
     {
-        Texture2D texture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+        if (texture == null)
+        {
+            texture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+        }
         texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         texture.Apply();
         return texture;

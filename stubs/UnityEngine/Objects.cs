@@ -46,6 +46,11 @@ namespace UnityEngine
                 gameObject.transform.parent = null;
                 gameObject.Kill();
             }
+            else if (obj is not null && obj is not Component)
+            {
+                // A texture, sprite or other asset: it equals null from now on.
+                obj.destroyed = true;
+            }
         }
 
         static GameObject Clone(GameObject source, Dictionary<Object, Object> clones)
