@@ -35,7 +35,7 @@ public class CharacterPanel : MonoBehaviour
 
         for (int i = 0; i < playerPrefabs.Count; i++)
         {
-            Character p = (Character)GameObject.Instantiate(playerPrefabs[i]);
+            Character p = GameObject.Instantiate(playerPrefabs[i]);
             p.transform.parent = characterAnchor;
             // Cars sit charGap apart along local x, so slot i is reached by moving the anchor to
             // -i * charGap (see points).

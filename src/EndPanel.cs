@@ -137,7 +137,7 @@ public class EndPanel : MonoBehaviour
                 giftLable.text = string.Format("FREE GIFT IN TIME {0} M", time.Minutes);
             }
             // While the gift is still waiting, the banner appears 3 times in 5.
-            showGift = Random.Range(0, 5) < 3 ? true : false;
+            showGift = Random.Range(0, 5) < 3;
         }
         else
         {

@@ -129,7 +129,7 @@ public class PrizePanel : MonoBehaviour
         }
 
         randCharacterId = randSeeds[UnityEngine.Random.Range(0, randSeeds.Count)];
-        character = (Character)GameObject.Instantiate(characterPrefabs[randCharacterId]);
+        character = GameObject.Instantiate(characterPrefabs[randCharacterId]);
         character.transform.parent = prizeBoxAncthor.transform;
         character.transform.localPosition = new Vector3(0f, -0.1f, 0f);
         character.SpeedUp();

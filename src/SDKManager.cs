@@ -253,8 +253,7 @@ public class SDKManager : MonoBehaviour {
 	public void SendLeaderboard(string leaderboardKey, int score)
 	{
         // The int is widened to long for the native call, so no value is lost.
-        long sentScore = score;
-        SdkBridge.GC_ReportGameScore(sentScore, leaderboardKey);
+        SdkBridge.GC_ReportGameScore(score, leaderboardKey);
     }
 
 	public void ShowAchievements()
