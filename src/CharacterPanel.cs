@@ -45,7 +45,7 @@ public class CharacterPanel : MonoBehaviour
             points.Add(new Vector3(-i * charGap, -0.2f, -0.8f));
             players.Add(p);
 
-            if (GameManager.Instance.CurrentCharacterIndex.Equals(p.id))
+            if (GameManager.Instance.CurrentCharacterId.Equals(p.id))
             {
                 indexSelect = i;
                 // The current car is shown at 1.2 scale and the rest at 0.6; MoveToPoint animates
@@ -78,7 +78,7 @@ public class CharacterPanel : MonoBehaviour
         // 得到当前的索引
         for (int i = 0; i < players.Count; i++)
         {
-            if (GameManager.Instance.CurrentCharacterIndex.Equals(players[i].id))
+            if (GameManager.Instance.CurrentCharacterId.Equals(players[i].id))
             {
                 indexSelect = i;
             }
@@ -277,13 +277,13 @@ public class CharacterPanel : MonoBehaviour
         {
             // Picking the car already in use just returns to the start panel; a different car
             // restarts the game with it.
-            if (players[indexSelect].id == GameManager.Instance.CurrentCharacterIndex)
+            if (players[indexSelect].id == GameManager.Instance.CurrentCharacterId)
             {
                 GameManager.Instance.startPanel.Show();
             }
             else
             {
-                GameManager.Instance.CurrentCharacterIndex = players[indexSelect].id;
+                GameManager.Instance.CurrentCharacterId = players[indexSelect].id;
                 GameManager.Instance.RestartGame(0f);
             }
             gameObject.SetActive(false);

@@ -34,7 +34,7 @@ public class GameManager : MonoBehaviour
     public GameState GameState = GameState.Prepare;
 
     // The id of the car in use.
-    public string CurrentCharacterIndex
+    public string CurrentCharacterId
     {
         get { return PlayerPrefs.GetString("CurrentCharacter", "001"); }
         set
@@ -102,7 +102,7 @@ public class GameManager : MonoBehaviour
         gamePanel.SetTopScoreLabel("TOP " + ScoreManager.Instance.HighScore);
 
         GameState = GameState.Playing;
-        Debug.Log("New run with car " + CurrentCharacterIndex);
+        Debug.Log("New run with car " + CurrentCharacterId);
     }
 
     public bool IsUnLockById(string id)

@@ -216,7 +216,7 @@ public class PrizePanel : MonoBehaviour
         // After a draw, Play starts a new run with the car just won.
         if (randCharacter)
         {
-            GameManager.Instance.CurrentCharacterIndex = randCharacterId;
+            GameManager.Instance.CurrentCharacterId = randCharacterId;
             GameManager.Instance.RestartGame(0f);
         }
         else

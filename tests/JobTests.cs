@@ -204,7 +204,7 @@ public class JobTests : SceneTest
         string again = Text("PrizePanel/Tip");
         Assert.StartsWith("Oh! Car ", again);
         Tap("PrizePanel/PlayButton");
-        Assert.Equal(again[^3..], Game.CurrentCharacterIndex);
+        Assert.Equal(again[^3..], Game.CurrentCharacterId);
         Assert.Equal(GameState.Playing, Game.GameState);
     }
 
@@ -240,7 +240,7 @@ public class JobTests : SceneTest
         Tap("Cars");
         Swipe(-100);
         Tap("CharacterSel");
-        Assert.Equal("002", Game.CurrentCharacterIndex);
+        Assert.Equal("002", Game.CurrentCharacterId);
         Assert.True(Shown("GamePanel"));
     }
 
