@@ -11,7 +11,7 @@ public class CharacterPanel : MonoBehaviour
 {
     public List<Character> playerPrefabs;
     public Transform characterAnchor;
-    private Vector3 getMousePos;
+    private Vector3 mouseDownPos;
     public Light characterLight;
     public UILabel characterName;
     public UISprite selButtonBg;
@@ -169,7 +169,7 @@ public class CharacterPanel : MonoBehaviour
         {
             if (Input.GetMouseButtonDown(0))
             {
-                getMousePos = Input.mousePosition;
+                mouseDownPos = Input.mousePosition;
                 input = true;
             }
             yield return 0;
@@ -184,7 +184,7 @@ public class CharacterPanel : MonoBehaviour
         {
             // A drag of more than 40 pixels left moves to the next car, right moves to the
             // previous one; a release without such a drag keeps the selection.
-            if ((Input.mousePosition.x - getMousePos.x) < -40)
+            if ((Input.mousePosition.x - mouseDownPos.x) < -40)
             {
                 indexSelect++;
                 // Clamps at both ends so a swipe past the first or last car stays on it.
@@ -194,7 +194,7 @@ public class CharacterPanel : MonoBehaviour
                 }
                 input = true;
             }
-            if ((Input.mousePosition.x - getMousePos.x) > 40)
+            if ((Input.mousePosition.x - mouseDownPos.x) > 40)
             {
                 indexSelect--;
                 if (indexSelect <= 0)

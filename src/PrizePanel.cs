@@ -22,7 +22,7 @@ public class PrizePanel : MonoBehaviour
 
     Character character;
 
-    List<String> randSeeds;
+    List<String> prizeCharacterIds;
     private Dictionary<string, Character> characterPrefabs = new Dictionary<string, Character>();
 
     // 随机解救的角色编号
@@ -32,7 +32,7 @@ public class PrizePanel : MonoBehaviour
     void Start()
     {
         characterPrefabs.Clear();
-        randSeeds = new List<String>();
+        prizeCharacterIds = new List<String>();
         foreach (Character c in characters)
         {
             characterPrefabs.Add(c.id, c);
@@ -40,7 +40,7 @@ public class PrizePanel : MonoBehaviour
             // Car "001" is never offered as a prize.
             if (c.id != "001")
             {
-                randSeeds.Add(c.id);
+                prizeCharacterIds.Add(c.id);
             }
         }
     }
@@ -128,7 +128,7 @@ public class PrizePanel : MonoBehaviour
             Destroy(character.gameObject);
         }
 
-        randCharacterId = randSeeds[UnityEngine.Random.Range(0, randSeeds.Count)];
+        randCharacterId = prizeCharacterIds[UnityEngine.Random.Range(0, prizeCharacterIds.Count)];
         character = GameObject.Instantiate(characterPrefabs[randCharacterId]);
         character.transform.parent = prizeBoxAncthor.transform;
         character.transform.localPosition = new Vector3(0f, -0.1f, 0f);
