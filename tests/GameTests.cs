@@ -7,10 +7,10 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job of shared/JOBS.md, driven by taps, swipes, passes and frames as the example drives
-/// the scene, with the rules that each job rests on.
+/// One test for each thing the game does, driven by taps, swipes, passes and frames as the example
+/// drives the scene, with the rules that each one rests on.
 /// </summary>
-public class JobTests : SceneTest
+public class GameTests : SceneTest
 {
     const string StoreUrl = "https://play.google.com/store/apps/details?id=com.meltavik.loopcar";
 
